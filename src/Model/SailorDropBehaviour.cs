@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class SailorDropBehaviour : MonoBehaviour
+{
+    public abstract void OnSailorDrop(SailorBehaviour s);
+}
