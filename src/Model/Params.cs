@@ -152,3 +152,66 @@ public class NameParams : ScriptableObject
     public string[] firstNames;
     public string[] lastNames;
 }
+public enum Area
+{
+    Sails,
+    Navigation,
+    Lookout,
+    Galley,
+    Cabin,
+    Rum
+}
+
+[Serializable]
+public class AreasParams
+{
+    public AreaParams sails;
+    public AreaParams navigation;
+    public AreaParams lookout;
+    public GalleyAreaParams galley;
+    public AreaParams cabin;
+    public AreaParams rum;
+}
+
+[Serializable]
+public class ModifiersParams
+{
+    public ModifierParams drankRum;
+    public ModifierParams sailorKilled;
+}
+
+[Serializable]
+public class SailorParams
+{
+    public float startingMorale;
+    public float charismaMin;
+    public float charismaMax;
+    public NameParams name;
+}
+
+[CreateAssetMenu(fileName = "Data", menuName = "ScriptableObjects/Params", order = 1)]
+public class Params : ScriptableObject
+{
+    public AreasParams areas;
+    public ModifiersParams modifiers;
+    public Area[] sailorInit;
+    public SailorParams sailorInitParams;
+    public float startingRum;
+    public int startingGold;
+    public float startingFood;
+    public float foodPerSailorSecond;
+    public float noFoodMoralePenaltyPerSecond;
+    public float globalTimeMuliplier;
+    public float charismaFactor;
+    public float mutinyTheshold;
+    public float mutinyMultiplier;
+    public float mutinyDecay;
+    public float goalDistance;
+    public float portDistance;
+    public float portDistanceMultPerPort;
+    public float minDistToEvent;
+    public float maxDistToEvent;
+    public int eventGoldMin;
+    public int eventGoldMax;
+    public float eventMoraleBoost;
+}
