@@ -193,11 +193,14 @@ namespace UnityEngine
         {
             Flush();
             Time.deltaTime = deltaTime;
-            var live = scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
-            foreach (var b in live.Where(b => !b.started))
+            List<MonoBehaviour> live;
+            while ((live = scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList()).Exists(b => !b.started))
             {
-                b.started = true;
-                Send(b, "Start");
+                foreach (var b in live.Where(b => !b.started))
+                {
+                    b.started = true;
+                    Send(b, "Start");
+                }
             }
             foreach (var b in live.Where(b => b.gameObject.activeInHierarchy))
                 Send(b, "Update");
