@@ -84,12 +84,13 @@ public static class Host
             var button = g.GetComponent<Button>();
             var text = g.GetComponent<TMP_Text>();
             var image = g.GetComponent<Image>();
+            var slider = g.GetComponent<Slider>();
             if (button != null)
                 screen.AppendLine("[" + button.GetComponentInChildren<TMP_Text>().text + (button.interactable ? "]" : "] (disabled)"));
             else if (text != null && g.transform.parent?.GetComponent<Button>() == null)
                 screen.AppendLine(g.name + ": " + text.text);
-            if (g.GetComponent<Slider>() != null)
-                screen.AppendLine(g.name + ": " + g.GetComponent<Slider>().value.ToString("0.00"));
+            if (slider != null)
+                screen.AppendLine(g.name + ": " + slider.value.ToString("0.00"));
             if (image != null && !image.color.Equals(Color.white))
                 screen.AppendLine($"{g.name}: colour {image.color.r:0.00} {image.color.g:0.00} {image.color.b:0.00}");
         }

@@ -43,8 +43,10 @@ public static class Scenes
         camera.transform.localPosition = new Vector3(0, 0, -10);
         var gm = Make<GameManager>("Game Manager");
         gm.gameObject.tag = "Manager";
-        gm.normal = Load("normal");
-        gm.hard = Load("hard");
+        var names = Load<NameParams>("names");
+        gm.normal = Load<Params>("normal");
+        gm.hard = Load<Params>("hard");
+        gm.normal.sailorInitParams.name = gm.hard.sailorInitParams.name = names;
         gm.goldText = Text("Gold");
         gm.foodText = Text("Food");
         gm.rumText = Text("Rum");
@@ -86,8 +88,9 @@ public static class Scenes
             area.slots = Enumerable.Range(0, slots[(int)a]).Select(i => Object("Slot", area.transform, i - 0.5f, 0).transform).ToArray();
             area.slotIndicator = area.slots.Select(slot => Object("Taken", slot)).ToArray();
             Array.ForEach(area.slotIndicator, indicator => indicator.SetActive(false));
+            if (a == Area.Rum)
+                area.anim = Make<Animator>("Chest", area.transform);
         }
-        FindArea(Area.Rum).anim = Make<Animator>("Chest", FindArea(Area.Rum).transform);
         Collider(Make<PlankBehaviour>("Plank", ship.transform, 18, 0));
 
         var clouds = Make<CloudBehaviour>("Clouds", null, 20, 5);
@@ -105,23 +108,17 @@ public static class Scenes
         Make<BgBehaviour>("Background").gameObject.AddComponent<MeshFilter>().mesh = new Mesh { uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) } };
     }
 
-    static AreaBehaviour FindArea(Area a)
-    {
-        return UnityEngine.Object.FindObjectsOfType<AreaBehaviour>().First(area => area.area == a);
-    }
-
     static void Collider(Component drop)
     {
         drop.gameObject.layer = 8;
         drop.gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 2, 1);
     }
 
-    static Params Load(string name)
+    static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
+
+    static T Load<T>(string name)
     {
-        var options = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
-        var p = JsonSerializer.Deserialize<Params>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", name + ".json")), options);
-        p.sailorInitParams.name = JsonSerializer.Deserialize<NameParams>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "names.json")), options);
-        return p;
+        return JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", name + ".json")), Json);
     }
 
     static InteractionBehaviour Dialog(string name)
