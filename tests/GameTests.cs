@@ -168,6 +168,15 @@ public class GameTests
         Assert.Equal("Buy 1l of rum for 5 gold is disabled", Host.Do("click Buy 1l of rum for 5 gold"));
         Assert.Equal(gold, gm.ship.gold);
         Assert.True(gm.ship.rum > rum);
+
+        // A button that opens the panel anew refreshes only the new buttons.
+        gm.interaction.AddAction("Ask again", delegate
+        {
+            gm.interaction.Go("Asked again.");
+            gm.interaction.AddAction("Buy", delegate { }, () => false);
+        });
+        Host.Do("click Ask again");
+        Assert.Equal("Buy is disabled", Host.Do("click Buy"));
     }
 
     [Fact]

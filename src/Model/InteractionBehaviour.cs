@@ -20,6 +20,7 @@ public class InteractionBehaviour : MonoBehaviour
         {
             Destroy(buttonContainer.GetChild(i).gameObject);
         }
+        buttonContainer.DetachChildren();
         funcs.Clear();
     }
 

@@ -159,6 +159,12 @@ namespace UnityEngine
             return children[index];
         }
 
+        public void DetachChildren()
+        {
+            foreach (var child in children.ToList())
+                child.parent = null;
+        }
+
         internal void SetParent(Transform p)
         {
             parentTransform?.children.Remove(this);
