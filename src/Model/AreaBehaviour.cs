@@ -20,7 +20,7 @@ public class AreaBehaviour : SailorDropBehaviour
 
     void Update()
     {
-        if(slots.Length > 1 && !gm.Paused() && area.getParamsPLS(gm.p).charismaShare)
+        if(slots.Length > 1 && !gm.Paused() && area.getParams(gm.p).charismaShare)
         {
             int num = 0;
             float top = 0;

@@ -17,7 +17,7 @@ public static class AreaExt
         }
         return null;
     }
-    public static AreaParams getParamsPLS(this Area area, in Params p)
+    public static AreaParams getParams(this Area area, in Params p)
     {
         switch (area)
         {
