@@ -54,11 +54,9 @@ public class GameManager : MonoBehaviour
         nextEvent = Random.Range(p.minDistToEvent, p.maxDistToEvent);
         nextPort = p.portDistance;
         ship = new Ship(p);
-        int i = 0;
         foreach (var sailor in ship.sailors)
         {
             PlaceSailor(sailor, nextSprite());
-            i++;
         }
     }
 
